@@ -1,0 +1,7 @@
+namespace RenneVik;
+
+/// <inheritdoc />
+[Serializable]
+public abstract class BaseResponse : IResponse
+{
+}
