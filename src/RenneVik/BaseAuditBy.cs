@@ -1,3 +1,5 @@
+using System.Text.Json.Serialization;
+
 namespace RenneVik;
 
 public abstract class BaseAuditBy<TUserId> : BaseUnassignedReviewers<TUserId>, IAuditBy<TUserId>

@@ -5,7 +5,7 @@ using DisplayAttribute = System.ComponentModel.DataAnnotations.DisplayAttribute;
 namespace RenneVik;
 
 /// <inheritdoc cref="BaseUnassignedReviewers{TUserId}"/>
-public abstract class BaseUnassignedReviewers : BaseUnassignedReviewers<long>;
+public abstract class BaseUnassignedReviewers : BaseUnassignedReviewers<long>, IUnassignedReviewers;
 
 /// <inheritdoc />
 public abstract class BaseUnassignedReviewers<TUserId> : IUnassignedReviewers<TUserId>

@@ -41,3 +41,17 @@ public interface IUnassignedReviewers<TUserId, TAuditor, TIdName> : IEntity
     [Display(Name = "下一个审核序列号")]
     int NextSequence { get; set; }
 }
+
+/// <summary>
+/// 审核人Id接口
+/// </summary>
+public interface IUnassignedReviewers<TUserId> : IUnassignedReviewers<TUserId, SimpleAuditorProcess<TUserId>, IdName<TUserId>>
+{
+}
+
+/// <summary>
+/// 审核人Id接口（long 类型的用户Id）
+/// </summary>
+public interface IUnassignedReviewers : IUnassignedReviewers<long>
+{
+}

@@ -1,7 +1,6 @@
 using AutoFixture;
 using System.Security.Claims;
 using System.Text.Json.Nodes;
-using RenneVik.Common;
 
 namespace RenneVik;
 

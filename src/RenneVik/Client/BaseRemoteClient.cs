@@ -335,7 +335,7 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 			{
 				foreach (var file in files)
 				{
-					multipart.AddFileAsByteArray(file.FileName, file.Name, null, file.ContentType, null);
+					multipart.AddFileAsByteArray(new BinaryReader(file.OpenReadStream()).ReadBytes((int)file.Length), file.Name, file.FileName, file.ContentType, null);
 				}
 				if (body.HasVal())
 				{

@@ -1,5 +1,3 @@
-using RenneVik.Request.Basic;
-
 namespace RenneVik.Request
 {
     /// <summary>

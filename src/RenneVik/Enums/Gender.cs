@@ -1,0 +1,8 @@
+namespace RenneVik.Enums;
+
+/// <summary>
+/// 性别
+/// </summary>
+public enum Gender
+{
+}

@@ -1,0 +1,8 @@
+namespace RenneVik.Enums;
+
+/// <summary>
+/// 婚姻状况
+/// </summary>
+public enum MaritalStatus
+{
+}

@@ -1,0 +1,8 @@
+namespace RenneVik;
+
+/// <summary>
+/// 实体标记接口
+/// </summary>
+public interface IEntity
+{
+}

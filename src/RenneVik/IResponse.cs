@@ -1,0 +1,8 @@
+namespace RenneVik;
+
+/// <summary>
+/// 响应标记接口
+/// </summary>
+public interface IResponse
+{
+}
