@@ -377,9 +377,8 @@ public static class HierarchyExtensions
     public static List<T> FindSiblingNodes<T>(this IEnumerable<T> trees, long targetId, bool includeSelf = false)
     where T : class, IHierarchy<T>
     {
-        // Root is excluded so the last entry is the direct parent; a target one level below a root
-        // therefore returns nothing here and falls into the branch below.
-        var parentNodes = trees.FindParentNodes(targetId, false);
+        // The last entry is the direct parent; only a top-level target has none.
+        var parentNodes = trees.FindParentNodes(targetId);
 
         // 如果没有父节点，可能添加顶级节点
         if (!parentNodes.Any())
@@ -396,7 +395,6 @@ public static class HierarchyExtensions
                 return includeSelf ? trees.ToList() : [.. trees.Where(t => t.Id != targetId)];
             }
 
-            // Target is a direct child of a root; those siblings are not returned.
             return [];
         }
 

@@ -1038,7 +1038,7 @@ public static class StringExtentions
                     }
                     else
                     {
-                        if (Convert.ToInt32(sum - current) <= Convert.ToInt32(length / 2))
+                        if (Convert.ToInt32(sum - current + (reg.IsMatch(chars[i].ToString()) ? 2 : 1)) <= Convert.ToInt32(length / 2))
                         {
                             right.Append(chars[i]);
                         }
