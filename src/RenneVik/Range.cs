@@ -82,10 +82,10 @@ public partial class Range<T> : IEntity where T : IComparable<T>
         }
 
         // 检查下限包含性
-        bool lowerContained = Contains(other.Min) || (other.IncludeLower && other.Min.CompareTo(Min) == 0 && IncludeLower);
+        bool lowerContained = Contains(other.Min) || (!other.IncludeLower && other.Min.CompareTo(Min) == 0);
 
         // 检查上限包含性
-        bool upperContained = Contains(other.Max) || (other.IncludeUpper && other.Max.CompareTo(Max) == 0 && IncludeUpper);
+        bool upperContained = Contains(other.Max) || (!other.IncludeUpper && other.Max.CompareTo(Max) == 0);
 
         return lowerContained && upperContained;
     }
