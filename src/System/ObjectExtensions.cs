@@ -845,7 +845,7 @@ public static class ObjectExtensions
                     pictures.Add(new MiniExcelPicture
                     {
                         ImageBytes = imageBytes,
-                        CellAddress = ExcelHelper.ConvertXyToCell(pictureColumnIndexAttr.ExcelColumnIndex, rowIndex),
+                        CellAddress = ExcelHelper.ConvertXyToCell(pictureColumnIndexAttr.ExcelColumnIndex + 1, rowIndex),
                         WidthPx = pictureColumnIndexAttr.WidthPx,
                         HeightPx = pictureColumnIndexAttr.HeightPx,
                         PictureType = pictureColumnIndexAttr.PictureType,

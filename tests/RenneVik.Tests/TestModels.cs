@@ -104,3 +104,20 @@ public class Report
         return Regex.Matches(text, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Select(m => Regex.Unescape(m.Groups[1].Value)).ToArray();
     }
 }
+
+public class StockRow
+{
+    public string Name { get; set; }
+    public int Qty { get; set; }
+}
+
+public class PhotoRow
+{
+    public string Name { get; set; }
+
+    [MiniExcelLibs.Attributes.ExcelPictureColumnName("Photo")]
+    public string Photo { get; set; }
+
+    [MiniExcelLibs.Attributes.ExcelPictureColumnIndex(3)]
+    public byte[] Logo { get; set; }
+}

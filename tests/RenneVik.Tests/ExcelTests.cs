@@ -1,0 +1,87 @@
+using System.IO.Compression;
+using System.Xml.Linq;
+using MiniExcelLibs;
+
+namespace RenneVik.Tests;
+
+public sealed class ExcelTests : IDisposable
+{
+    private readonly string _folder = Directory.CreateTempSubdirectory("rennevik-excel").FullName;
+
+    public void Dispose() => Directory.Delete(_folder, recursive: true);
+
+    private static List<StockRow> Stock() => [new() { Name = "Ann", Qty = 2 }, new() { Name = "Bob", Qty = 3 }];
+
+    /// <summary>
+    /// The zero-based (column, row) of every picture anchored in the workbook's drawings. The XML is
+    /// read as it is, because MiniExcel 1.47.1 gives the drawing part it adds after an async save a
+    /// root element that strict readers refuse.
+    /// </summary>
+    public static (int Column, int Row)[] PictureCells(Stream workbook)
+    {
+        var xdr = XNamespace.Get("http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing");
+        using var zip = new ZipArchive(workbook, ZipArchiveMode.Read, leaveOpen: true);
+        var cells = zip.Entries.Where(e => e.FullName.StartsWith("xl/drawings/") && e.Name.EndsWith(".xml"))
+            .SelectMany(e => XDocument.Load(e.Open()).Descendants(xdr + "from"))
+            .Select(from => ((int)from.Element(xdr + "col"), (int)from.Element(xdr + "row")))
+            .Order().ToArray();
+        workbook.Position = 0;
+        return cells;
+    }
+
+    [Fact]
+    public async Task ToExcelAsyncWritesEveryRow()
+    {
+        using var stream = await Stock().ToExcelAsync(sheetName: "Stock");
+
+        Assert.Equal(0, stream.Position);
+        Assert.Equal(["Stock"], MiniExcel.GetSheetNames(stream));
+        Assert.Equal([("Ann", 2), ("Bob", 3)], MiniExcel.Query<StockRow>(stream).Select(r => (r.Name, r.Qty)));
+    }
+
+    [Fact]
+    public async Task ToExcelAsyncWithoutAHeaderStartsWithTheData()
+    {
+        using var stream = await Stock().ToExcelAsync(printHeader: false);
+
+        var rows = MiniExcel.Query(stream, useHeaderRow: false).Cast<IDictionary<string, object>>().ToList();
+        Assert.Equal(2, rows.Count);
+        Assert.Equal("Ann", rows[0]["A"]);
+    }
+
+    [Fact]
+    public async Task ToExcelAsyncPlacesPicturesInTheirColumns()
+    {
+        var png = Convert.FromBase64String(Report.PngBase64);
+        var rows = new List<PhotoRow>
+        {
+            new() { Name = "Ann", Photo = "data:image/png;base64," + Report.PngBase64, Logo = png },
+            new() { Name = "Bob", Logo = png },
+            new() { Name = "Cid", Photo = "not base64 and no file" },
+        };
+
+        using var stream = await rows.ToExcelAsync();
+
+        // Photo is column B (by name) and Logo column D (index 3); data starts on row 2.
+        Assert.Equal([(1, 1), (3, 1), (3, 2)], PictureCells(stream));
+        var cells = MiniExcel.Query(stream, useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
+        Assert.Null(cells[0]["Photo"]);
+        Assert.Null(cells[0]["Logo"]);
+        Assert.Equal("not base64 and no file", cells[2]["Photo"]);
+        Assert.Null(rows[0].Logo);
+
+        using var noHeader = await new List<PhotoRow> { new() { Name = "Ann", Logo = png } }.ToExcelAsync(printHeader: false);
+        Assert.Equal([(3, 0)], PictureCells(noHeader));
+    }
+
+    [Fact]
+    public async Task ToExcelAsyncFillsATemplate()
+    {
+        var template = Path.Combine(_folder, "template.xlsx");
+        MiniExcel.SaveAs(template, new[] { new { A = "Rows: {{Count}}" } }, printHeader: false);
+
+        using var stream = await Stock().ToExcelAsync(templatePath: template);
+
+        Assert.Equal("Rows: 2", MiniExcel.Query(stream, useHeaderRow: false).Cast<IDictionary<string, object>>().Single()["A"]);
+    }
+}
