@@ -36,11 +36,9 @@ internal sealed class TemplateFiller(MainDocumentPart part, IDictionary<string, 
     /// </summary>
     private void ExpandRow(TableRow row)
     {
-        foreach (Match match in TagRegex.Matches(string.Concat(row.Descendants<Text>().Select(t => t.Text))))
+        foreach (var key in Prefixes(TagRegex.Matches(string.Concat(row.Descendants<Text>().Select(t => t.Text)))))
         {
-            var name = match.Groups[1].Value.Trim();
-            var dot = name.IndexOf('.');
-            if (dot <= 0 || !TryLookup(values, name[..dot], out var list) || list is string || list is IDictionary<string, object> || list is not IEnumerable items)
+            if (!TryLookup(values, key, out var list) || list is string || list is IDictionary<string, object> || list is not IEnumerable items)
             {
                 continue;
             }
@@ -52,7 +50,7 @@ internal sealed class TemplateFiller(MainDocumentPart part, IDictionary<string, 
             foreach (var item in rows)
             {
                 var clone = (TableRow)row.CloneNode(true);
-                var scope = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { [name[..dot]] = item };
+                var scope = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { [key] = item };
                 foreach (var paragraph in clone.Descendants<Paragraph>().ToList())
                 {
                     FillParagraph(paragraph, scope, values);
@@ -79,18 +77,15 @@ internal sealed class TemplateFiller(MainDocumentPart part, IDictionary<string, 
         // paragraph text once per item.
         var pieces = new List<object>();
         var filled = false;
-        var repeat = matches.Select(m => m.Groups[1].Value.Trim())
-            .Where(n => n.IndexOf('.') > 0)
-            .Select(n => n[..n.IndexOf('.')])
-            .Select(key => TryLookup(scopes, key, out var v) ? (key, items: v as IEnumerable<MiniWordForeach> ?? (v is MiniWordForeach one ? [one] : null)) : (key, null))
-            .FirstOrDefault(r => r.items is not null);
-        if (repeat.items is not null)
+        object value = null;
+        var repeatKey = Prefixes(matches).FirstOrDefault(key => TryLookup(scopes, key, out value) && value is MiniWordForeach or IEnumerable<MiniWordForeach>);
+        if (repeatKey is not null)
         {
             MiniWordForeach previous = null;
-            foreach (var item in repeat.items)
+            foreach (var item in value as IEnumerable<MiniWordForeach> ?? [(MiniWordForeach)value])
             {
                 if (previous is not null) pieces.Add(previous.Separator ?? string.Empty);
-                var scope = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { [repeat.key] = item.Value };
+                var scope = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { [repeatKey] = item.Value };
                 filled |= Split(text, [scope, .. scopes], pieces);
                 previous = item;
             }
@@ -111,6 +106,14 @@ internal sealed class TemplateFiller(MainDocumentPart part, IDictionary<string, 
         }
         runs.ForEach(r => r.Remove());
     }
+
+    /// <summary>
+    /// The Key of each {{Key.Field}} tag.
+    /// </summary>
+    private static IEnumerable<string> Prefixes(MatchCollection matches) => matches
+        .Select(m => m.Groups[1].Value.Trim())
+        .Where(name => name.IndexOf('.') > 0)
+        .Select(name => name[..name.IndexOf('.')]);
 
     /// <summary>
     /// Cuts the text at its tags; a tag with a value becomes that value, any other stays text.
