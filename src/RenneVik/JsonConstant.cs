@@ -78,8 +78,8 @@ public static class JsonConstant
     {
         // Each factory runs once, on the first read of its property, and every caller then shares
         // that instance, so changing it affects all users. Cache writes drop nulls and default
-        // values. On reading, a member missing from the JSON keeps its constructor value, so a
-        // TableForeignKey cached with IsCheck false reads back true. No type names are written, so
+        // values. On reading, a member missing from the JSON gets its default value back, and
+        // collections replace what the constructor filled. No type names are written, so
         // objects come back as the declared type.
         return new JsonSerializerSettings
         {
@@ -88,7 +88,8 @@ public static class JsonConstant
             Formatting = Formatting.None,
             TypeNameHandling = TypeNameHandling.None,
             MissingMemberHandling = MissingMemberHandling.Ignore,
-            DefaultValueHandling = DefaultValueHandling.Ignore, // 默认值忽略
+            DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate, // 默认值忽略，读取时还原
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
             NullValueHandling = NullValueHandling.Ignore, // 空值忽略
             DateTimeZoneHandling = DateTimeZoneHandling.Local,
             StringEscapeHandling = StringEscapeHandling.EscapeHtml,

@@ -53,6 +53,34 @@ public class NewtonsoftJsonTests
     }
 
     [Fact]
+    public void DecimalConverterReadsSignedValuesBack()
+    {
+        var back = JsonConvert.DeserializeObject<Values>(JsonConvert.SerializeObject(new Values { Price = -12.75m, Discount = -1.5m }, Settings), Settings);
+
+        Assert.Equal(-12.75m, back.Price);
+        Assert.Equal(-1.5m, back.Discount);
+    }
+
+    private class Stamped
+    {
+        public DateTimeOffset At { get; set; }
+        public DateTimeOffset? Seen { get; set; }
+    }
+
+    [Fact]
+    public void JsonDateTimeConverterReadsADateTimeOffsetBackWithBothSettings()
+    {
+        var at = new DateTimeOffset(2024, 3, 4, 5, 6, 7, 890, TimeSpan.FromHours(8));
+        foreach (var settings in new[] { JsonConstant.CacheSerializerSettings, JsonConstant.WebApiSerializerSettings })
+        {
+            var back = JsonConvert.DeserializeObject<Stamped>(JsonConvert.SerializeObject(new Stamped { At = at, Seen = at }, settings), settings);
+
+            Assert.Equal(at, back.At);
+            Assert.Equal(at, back.Seen);
+        }
+    }
+
+    [Fact]
     public void DateTimeConverterTakesSecondsOrMillisecondsAndWritesNoInvalidDate()
     {
         var converter = new Newtonsoft.Json.Converters.DateTimeConverter();
@@ -63,6 +91,8 @@ public class NewtonsoftJsonTests
         Assert.Equal(new DateTime(2024, 1, 2), JsonConvert.DeserializeObject<DateTime>("\"2024-01-02\"", converter));
         Assert.Equal(SqlDateTime.MinValue.Value, JsonConvert.DeserializeObject<DateTime>("\"soon\"", converter));
         Assert.Equal("null", JsonConvert.SerializeObject(default(DateTime), converter));
+        var exact = new DateTime(2025, 2, 3, 4, 5, 6, 789);
+        Assert.Equal(exact, JsonConvert.DeserializeObject<DateTime>(JsonConvert.SerializeObject(exact, converter), converter));
     }
 
     private class Ordered
@@ -73,6 +103,17 @@ public class NewtonsoftJsonTests
         public string Z { get; set; } = "z";
         [OrderIgnore]
         public string Hidden { get; set; } = "h";
+        [OrderIgnore, JsonProperty("Pin")]
+        public string Pin { get; set; } = "1234";
+    }
+
+    [System.Runtime.Serialization.DataContract]
+    private class Contract
+    {
+        [System.Runtime.Serialization.DataMember(Name = "Code")]
+        public string Code { get; set; } = "c";
+        [OrderIgnore, System.Runtime.Serialization.DataMember(Name = "Secret")]
+        public string Secret { get; set; } = "s";
     }
 
     [Fact]
@@ -81,6 +122,7 @@ public class NewtonsoftJsonTests
         var json = JsonConvert.SerializeObject(new Ordered(), new JsonSerializerSettings { ContractResolver = OrderContractResolver.Instance });
 
         Assert.Equal("{\"z\":\"z\",\"a\":\"a\",\"b\":\"b\"}", json);
+        Assert.Equal("{\"Code\":\"c\"}", JsonConvert.SerializeObject(new Contract(), new JsonSerializerSettings { ContractResolver = OrderContractResolver.Instance }));
     }
 
     private class Gallery
@@ -119,6 +161,7 @@ public class NewtonsoftJsonTests
             JsonConvert.SerializeObject(new Point(1, 2), JsonConstant.CacheSerializerSettings));
         var key = JsonConvert.DeserializeObject<TableForeignKey>(
             JsonConvert.SerializeObject(new TableForeignKey { TableName = "T", IsCheck = false }, JsonConstant.CacheSerializerSettings), JsonConstant.CacheSerializerSettings);
-        Assert.True(key.IsCheck);
+        Assert.False(key.IsCheck);
+        Assert.Equal("Id", key.ForeignColumnName);
     }
 }

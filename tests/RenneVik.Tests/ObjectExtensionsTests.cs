@@ -75,6 +75,25 @@ public class ObjectExtensionsTests
         Assert.Equal(7, 7.Clone());
     }
 
+    private class Setting
+    {
+        public bool Enabled { get; set; } = true;
+        public int Priority { get; set; } = 5;
+        public string Name { get; set; } = "default";
+        public List<string> Tags { get; set; } = ["new"];
+    }
+
+    [Fact]
+    public void CloneKeepsFalseZeroNullAndListsThatTheClassInitializes()
+    {
+        var copy = new Setting { Enabled = false, Priority = 0, Name = null }.Clone();
+
+        Assert.False(copy.Enabled);
+        Assert.Equal(0, copy.Priority);
+        Assert.Null(copy.Name);
+        Assert.Equal(["new"], copy.Tags);
+    }
+
     [Theory]
     [InlineData("2024-08-15", "2024-07-01", "2024-09-30")]
     [InlineData("2024-02-29", "2024-01-01", "2024-03-31")]

@@ -52,6 +52,23 @@ public class SystemTextJsonTests
     }
 
     [Fact]
+    public void DecimalConvertersReadSignedText()
+    {
+        var read = JsonSerializer.Deserialize<Values>("{\"Price\":\"-3.5\",\"Discount\":\"-0.25\"}", Options);
+
+        Assert.Equal(-3.5m, read.Price);
+        Assert.Equal(-0.25m, read.Discount);
+    }
+
+    [Fact]
+    public void NumberToStringConverterKeepsTheNumbersOwnTextAndReadsNullAsEmpty()
+    {
+        Assert.Equal("110101199003071234", JsonSerializer.Deserialize<Values>("{\"Code\":110101199003071234}", Options).Code);
+        Assert.Equal("9007199254740993", JsonSerializer.Deserialize<Values>("{\"Code\":9007199254740993}", Options).Code);
+        Assert.Equal(string.Empty, JsonSerializer.Deserialize<Values>("{\"Code\":null}", Options).Code);
+    }
+
+    [Fact]
     public void JsonDateTimeConverterRoundTripsTheDate()
     {
         var options = new JsonSerializerOptions { Converters = { new JsonDateTimeConverter() } };
@@ -92,6 +109,13 @@ public class SystemTextJsonTests
         Assert.Equal("{\"sequence\":1,\"sign\":[\"/sign/1.png\",\"/sign/2.png\"]}", json);
         Assert.Equal("[\"/sign/1.png\",\"/sign/2.png\"]", JsonSerializer.Deserialize<AuditSign>(json, JsonConstant.WebApiSerializerOptions).Sign);
         Assert.Null(JsonSerializer.Deserialize<AuditSign>("{\"sign\":[]}", JsonConstant.WebApiSerializerOptions).Sign);
+        Assert.Empty(JsonSerializer.Deserialize<Gallery>("{\"photos\":null}", JsonConstant.WebApiSerializerOptions).Photos);
+    }
+
+    private class Gallery
+    {
+        [RenneVik.Attributes.ImageAbsoluteUrl(true)]
+        public List<string> Photos { get; set; }
     }
 
     [Fact]

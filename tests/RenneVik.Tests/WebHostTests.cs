@@ -32,6 +32,20 @@ public class WebHostTests
         Assert.Equal("https://other.example.com/x.png", "https://other.example.com/x.png".ToImageRelativeUrl());
         Assert.Equal("{\"sequence\":0,\"sign\":[\"https://img.example.com/files/s.png\"]}",
             Newtonsoft.Json.JsonConvert.SerializeObject(new AuditSign { Sign = "[\"s.png\"]" }, JsonConstant.WebApiSerializerSettings));
+
+        var album = new Album { Photos = "t/1.png,t/2.png" };
+        var newtonsoft = Newtonsoft.Json.JsonConvert.SerializeObject(album, JsonConstant.WebApiSerializerSettings);
+        Assert.Equal("{\"photos\":\"https://img.example.com/files/t/1.png,https://img.example.com/files/t/2.png\"}", newtonsoft);
+        Assert.Equal(album.Photos, Newtonsoft.Json.JsonConvert.DeserializeObject<Album>(newtonsoft, JsonConstant.WebApiSerializerSettings).Photos);
+        var systemText = System.Text.Json.JsonSerializer.Serialize(album, JsonConstant.WebApiSerializerOptions);
+        Assert.Equal(newtonsoft, systemText);
+        Assert.Equal(album.Photos, System.Text.Json.JsonSerializer.Deserialize<Album>(systemText, JsonConstant.WebApiSerializerOptions).Photos);
+    }
+
+    private class Album
+    {
+        [RenneVik.Attributes.ImageAbsoluteUrl(false)]
+        public string Photos { get; set; }
     }
 
     [Fact]

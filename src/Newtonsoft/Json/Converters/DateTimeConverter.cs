@@ -53,6 +53,10 @@ namespace Newtonsoft.Json.Converters
         /// <returns>转换后的DateTime。</returns>
         private DateTime ConvertToDateTime(object? value)
         {
+            // A date the reader has already parsed comes back whole, milliseconds included.
+            if (value is DateTime dateValue)
+                return dateValue;
+
             var strValue = value?.ToString() ?? string.Empty;
 
             if (string.IsNullOrWhiteSpace(strValue))

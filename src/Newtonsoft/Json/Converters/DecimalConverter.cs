@@ -47,8 +47,8 @@ namespace Newtonsoft.Json.Converters
             try
             {
                 // Convert.ToDecimal uses the current culture, so the text has to fit both
-                // IsDecimal and that culture.
-                return helper.IsDecimal() ? Convert.ToDecimal(helper)
+                // IsDecimalOfSign and that culture.
+                return helper.IsDecimalOfSign() ? Convert.ToDecimal(helper)
                     : objectType == typeof(Nullable<decimal>) ? null : decimal.Zero;
             }
             catch

@@ -58,7 +58,8 @@ namespace Newtonsoft.Json.Converters
             var processedValue = value.ToImageRelativeUrl();
 
             // 如果是单个值且目标是字符串
-            if (targetType == typeof(string))
+            // In comma mode a comma list goes on to the split below, so each part is made relative.
+            if (targetType == typeof(string) && (_isJsonArray || processedValue?.Contains(',') != true))
             {
                 return processedValue;
             }

@@ -14,6 +14,13 @@ public class JsonDateTimeConverter : DateTimeConverterBase
     private const string REGEX_NUMBERIC = "^[+-]?[0-9]+$";
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
+        var value = ReadDateTime(reader);
+        // A DateTimeOffset target gets the same instant as the DateTime that was read.
+        return value is DateTime dateTime && (objectType == typeof(DateTimeOffset) || objectType == typeof(DateTimeOffset?))
+            ? new DateTimeOffset(dateTime) : value;
+    }
+    private object? ReadDateTime(JsonReader reader)
+    {
         if (reader.TokenType == JsonToken.Null)
         {
             return null;

@@ -70,7 +70,7 @@ public class OrderContractResolver : DefaultContractResolver
             if (item != null && item.GetCustomAttribute<OrderIgnoreAttribute>(inherit: true) != null)
             {
                 orderIgnorePropertyNames ??= new List<string>();
-                string dataMemberName = GetDataMemberName(dataContractAttribute, item);
+                string? dataMemberName = GetDataMemberName(dataContractAttribute, item);
                 orderIgnorePropertyNames.Add(GetPropertyName(type, item, dataMemberName));
             }
         }
@@ -87,10 +87,11 @@ public class OrderContractResolver : DefaultContractResolver
     {
         JsonPropertyAttribute? customAttribute = member.GetCustomAttribute<JsonPropertyAttribute>(inherit: true);
         // The precedence is JsonProperty name, then DataMember name, then the member name. The
-        // result goes through the camel-case naming strategy so it compares equal with the
-        // resolved PropertyName.
+        // result goes through the naming strategy as the resolver sends it, a specified name
+        // included, so it compares equal with the resolved PropertyName.
+        bool hasSpecifiedName = customAttribute != null && !string.IsNullOrWhiteSpace(customAttribute.PropertyName) || !string.IsNullOrWhiteSpace(name);
         string propertyName = customAttribute != null && !string.IsNullOrWhiteSpace(customAttribute.PropertyName) ? customAttribute.PropertyName : (string.IsNullOrWhiteSpace(name) ? member.Name : name);
-        return ResolvePropertyName(propertyName);
+        return NamingStrategy?.GetPropertyName(propertyName, hasSpecifiedName) ?? ResolvePropertyName(propertyName);
     }
     /// <summary>
     /// GetDataMemberName
@@ -98,9 +99,9 @@ public class OrderContractResolver : DefaultContractResolver
     /// <param name="dataContractAttribute"></param>
     /// <param name="member"></param>
     /// <returns></returns>
-    private string GetDataMemberName(DataContractAttribute? dataContractAttribute, MemberInfo member)
+    private string? GetDataMemberName(DataContractAttribute? dataContractAttribute, MemberInfo member)
     {
-        var memberName = member.Name;
+        string? memberName = null;
         if (dataContractAttribute != null)
         {
             DataMemberAttribute? dataMemberAttribute = member.GetCustomAttribute<DataMemberAttribute>(inherit: true);

@@ -30,7 +30,7 @@ public class DecimalConverter : JsonConverter<decimal>
             return 0;
         // Convert.ToDecimal uses the current culture, so the decimal separator follows the
         // server's locale.
-        if (value.IsDecimal())
+        if (value.IsDecimalOfSign())
             return Convert.ToDecimal(value);
         return 0;
     }
@@ -74,7 +74,7 @@ public class DecimalCanNullConverter : JsonConverter<decimal?>
         // Blank strings and non-numeric text read as null rather than 0.
         if (string.IsNullOrWhiteSpace(value))
             return null;
-        if (value.IsDecimal())
+        if (value.IsDecimalOfSign())
             return Convert.ToDecimal(value);
         return null;
     }

@@ -9,6 +9,11 @@ public class ImageAbsoluteUrlConverter(bool isJsonArray = true) : JsonConverter<
     private readonly bool _isJsonArray = isJsonArray;
 
     /// <summary>
+    /// A null token reaches Read, which gives an empty collection for it.
+    /// </summary>
+    public override bool HandleNull => true;
+
+    /// <summary>
     /// 判断是否可以转换指定类型
     /// </summary>
     /// <param name="typeToConvert">要转换的类型</param>
@@ -56,7 +61,8 @@ public class ImageAbsoluteUrlConverter(bool isJsonArray = true) : JsonConverter<
         var url = value.ToImageRelativeUrl();
 
         // 处理单个字符串需求
-        if (targetType == typeof(string))
+        // In comma mode a comma list goes on to the split below, so each part is made relative.
+        if (targetType == typeof(string) && (_isJsonArray || url?.Contains(',') != true))
             return url;
 
         // 处理字符串被序列化成了数组的场景

@@ -11,6 +11,10 @@ namespace System.Text.Json.Serialization
         : JsonConverter<string>
     {
         /// <summary>
+        /// A null token reaches Read, which gives an empty string for it.
+        /// </summary>
+        public override bool HandleNull => true;
+        /// <summary>
         /// Read
         /// </summary>
         /// <param name="reader"></param>
@@ -23,7 +27,7 @@ namespace System.Text.Json.Serialization
             JsonSerializerOptions options) =>
             reader.TokenType switch
             {
-                JsonTokenType.Number => reader.GetDouble().ToString(),
+                JsonTokenType.Number => JsonElement.ParseValue(ref reader).GetRawText(),
                 JsonTokenType.Null => string.Empty,
                 _ => reader.GetString()
             };
