@@ -71,7 +71,7 @@ public class DiskInfo : IEntity
 
         return $"{DiskName} ({TypeName}) | " +
                $"总大小: {TotalSize / gb:F2} GB | " +
-               $"已用: {Used / gb:F2} GB ({AvailablePercent:F2}%) | " +
-               $"可用: {AvailableFreeSpace / gb:F2} GB";
+               $"已用: {Used / gb:F2} GB | " +
+               $"可用: {AvailableFreeSpace / gb:F2} GB ({AvailablePercent:F2}%)";
     }
 }

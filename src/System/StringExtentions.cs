@@ -479,7 +479,7 @@ public static class StringExtentions
     /// <returns>字符串是否为Base64 String</returns>
     public static bool IsBase64String(this string helper)
     {
-        return Regex.IsMatch(helper, REGEX_BASE64STRING);
+        return Regex.IsMatch(helper, $"^{REGEX_BASE64STRING}+$");
     }
 
     /// <summary>
@@ -843,7 +843,7 @@ public static class StringExtentions
             var querys = queryStr.Split(['&'], StringSplitOptions.RemoveEmptyEntries);
             foreach (var query in querys)
             {
-                var p = query.Split('=');
+                var p = query.Split('=', 2);
                 if (p.Length >= 2)
                 {
                     dictionary.Add(HttpUtility.UrlDecode(p[0]), HttpUtility.UrlDecode(p[1]));

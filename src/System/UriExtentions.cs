@@ -105,6 +105,9 @@ public static class UriExtentions
             throw new ArgumentNullException(nameof(url));
         if (parameter == null)
             return url;
+        // A dictionary gives its own keys and values, as the IDictionary overload does.
+        if (parameter is IDictionary<string, object> dictionary)
+            return AddQueryString(url, dictionary);
 
         try
         {

@@ -1,6 +1,7 @@
 using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using RenneVik.Client;
 using RenneVik.Enums;
 using RenneVik.Response;
@@ -20,6 +21,10 @@ public class RemoteClientTests
         public Task<Response<int>> CountAsync() => SendAsAsync<Response<int>>(HttpMethod.Get, "count");
 
         public Task<Response<List<IdName>>> ListAsync() => SendAsAsync<Response<List<IdName>>>(HttpMethod.Get, "list");
+
+        public Task<Response<int>> MissingCountAsync() => SendAsAsync<Response<int>>(HttpMethod.Get, "missing");
+
+        public Task<Response<List<IdName>>> MissingListAsync() => SendAsAsync<Response<List<IdName>>>(HttpMethod.Get, "missing");
 
         public Task<Response<IdName>> EchoAsync(IdName body) => SendAsAsync<Response<IdName>>(HttpMethod.Post, "echo", body: body);
 
@@ -54,13 +59,15 @@ public class RemoteClientTests
             return new Response<ValueResult<string>> { Data = new() { Value = $"{file.Name}|{file.FileName}|{file.ContentType}|{await reader.ReadToEndAsync()}|{form["note"]}" } };
         });
         app.MapGet("/api/fail", IResult () => throw new InvalidOperationException("boom"));
+        app.MapGet("/api/missing", () => Results.Text("{\"errorCode\":404,\"message\":\"no count\"}", "application/json"));
     });
 
     [Fact]
     public async Task SendAsAsyncReadsEveryResponseShape()
     {
         await using var host = await StartAsync();
-        var client = new DemoClient(host.App.Services);
+        // Inject() registered the client: it carries ITransient through BaseRemoteClient.
+        var client = host.App.Services.GetRequiredService<DemoClient>();
 
         var ping = await client.PingAsync();
         Assert.True(ping.IsSuccessful);
@@ -105,6 +112,18 @@ public class RemoteClientTests
         Assert.Contains("500", failed.Message);
         var plain = await client.FailPlainAsync();
         Assert.Equal((-1024, ResponseType.Exception), (plain.ErrorCode, plain.Type));
+    }
+
+    [Fact]
+    public async Task ABusinessErrorWithoutDataKeepsItsCodeAndMessage()
+    {
+        await using var host = await StartAsync();
+        var client = new DemoClient(host.App.Services);
+
+        var count = await client.MissingCountAsync();
+        Assert.Equal((404, "no count", ResponseType.SuccessResult, 0), (count.ErrorCode, count.Message, count.Type, count.Data));
+        var list = await client.MissingListAsync();
+        Assert.Equal((404, "no count", null), (list.ErrorCode, list.Message, list.Data));
     }
 
     [Fact]

@@ -97,7 +97,7 @@ public class SmallTypesTests
 
         Assert.Equal(140 * gb, disk.Used);
         Assert.Equal(25m, disk.AvailablePercent);
-        Assert.Equal($"/ (ext4) | 总大小: {200d:F2} GB | 已用: {140d:F2} GB ({25m:F2}%) | 可用: {50d:F2} GB", disk.ToFormattedString());
+        Assert.Equal($"/ (ext4) | 总大小: {200d:F2} GB | 已用: {140d:F2} GB | 可用: {50d:F2} GB ({25m:F2}%)", disk.ToFormattedString());
 
         var unknown = new DiskInfo { TotalFree = 5 };
         unknown.UpdateCalculatedProperties();

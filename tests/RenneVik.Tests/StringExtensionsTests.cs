@@ -25,6 +25,8 @@ public class StringExtensionsTests
         Assert.False("not-a-guid".IsGuid());
         Assert.True("QUJD".IsBase64String());
         Assert.False("!!".IsBase64String());
+        Assert.True("aGVsbG8=".IsBase64String());
+        Assert.False("hello world!".IsBase64String());
         Assert.True("plain".IsSafeSqlString());
         Assert.False("a';drop".IsSafeSqlString());
         Assert.True("Tom".IsSafeUserInfoString());
@@ -92,6 +94,7 @@ public class StringExtensionsTests
         Assert.Equal("1", query["a"]);
         Assert.Equal("中", query["b"]);
         Assert.Null(query["c"]);
+        Assert.Equal("YWJj==", new Uri("http://localhost/a?sig=YWJj==&a=1").QueryString()["sig"]);
     }
 
     [Theory]

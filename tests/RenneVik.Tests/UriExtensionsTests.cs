@@ -34,6 +34,18 @@ public class UriExtensionsTests
     }
 
     [Fact]
+    public void AddQueryStringTakesADictionaryOfItsOwnType()
+    {
+        var route = new Microsoft.AspNetCore.Routing.RouteValueDictionary { ["id"] = 5 };
+        var values = new Dictionary<string, object> { ["k"] = "v" };
+
+        Assert.Equal("http://x/?id=5", "http://x/".AddQueryString(route));
+        Assert.Equal("http://x/?k=v", "http://x/".AddQueryString(values));
+        Assert.Equal("http://x/?id=5", new Uri("http://x/").AddQueryString(route).AbsoluteUri);
+        Assert.Equal("http://x/?k=v", new Uri("http://x/").AddQueryString(values).AbsoluteUri);
+    }
+
+    [Fact]
     public void AddQueryStringOnAUri()
     {
         Assert.Equal("https://x.com/a?z=1&b=2", new Uri("https://x.com/a?z=1").AddQueryString(new { b = 2 }).AbsoluteUri);

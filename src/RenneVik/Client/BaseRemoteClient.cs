@@ -201,7 +201,8 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 					(result as Response).Time = data.Time;
 					(result as Response).Type = data.Type;
 					PropertyInfo info = responseResultType.GetProperty(nameof(Response<int>.Data));
-					info.SetValue(result, data.Data.Value);
+					if (data.Data != null)
+						info.SetValue(result, data.Data.Value);
 				}
 				return result;
 			}
@@ -224,7 +225,8 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 					(result as Response).Time = data.Time;
 					(result as Response).Type = data.Type;
 					PropertyInfo info = responseResultType.GetProperty(nameof(Response<int>.Data));
-					info.SetValue(result, data.Data.Items);
+					if (data.Data != null)
+						info.SetValue(result, data.Data.Items);
 				}
 				return result;
 			}
