@@ -403,6 +403,8 @@ public static class ObjectExtensions
     /// <returns>包含 Excel 数据的 Stream</returns>
     public static async Task<Stream> ToExcelAsync<T>(this IEnumerable<T> items, bool printHeader = true, string sheetName = "Sheet1", string templatePath = "", ExcelType excelType = ExcelType.XLSX, IConfiguration? configuration = null, CancellationToken cancellationToken = default)
     {
+        // A deferred sequence is taken once, so the save writes the same objects the extraction cleared.
+        items = items as ICollection<T> ?? items?.ToList();
         // 提取并移除 Picture 属性，获取图片列表
         var pictures = await items.GetPicturesAsync(printHeader, cancellationToken);
         // Pictures must be extracted before saving. Extraction sets the image properties to null
@@ -418,7 +420,9 @@ public static class ObjectExtensions
         }
         else
         {
-            await MiniExcel.SaveAsAsync(stream, items, printHeader, sheetName, excelType, configuration, cancellationToken).ConfigureAwait(false);
+            // The synchronous save: after SaveAsAsync, AddPicture writes a second drawing part that
+            // spreadsheet programs do not show.
+            MiniExcel.SaveAs(stream, items, printHeader, sheetName, excelType, configuration);
         }
         // 如果有图片，添加到 Excel 文件中
         if (pictures.HasVal())

@@ -1,6 +1,6 @@
-using System.IO.Compression;
-using System.Xml.Linq;
+using DocumentFormat.OpenXml.Packaging;
 using MiniExcelLibs;
+using Xdr = DocumentFormat.OpenXml.Drawing.Spreadsheet;
 
 namespace RenneVik.Tests;
 
@@ -13,20 +13,24 @@ public sealed class ExcelTests : IDisposable
     private static List<StockRow> Stock() => [new() { Name = "Ann", Qty = 2 }, new() { Name = "Bob", Qty = 3 }];
 
     /// <summary>
-    /// The zero-based (column, row) of every picture anchored in the workbook's drawings. The XML is
-    /// read as it is, because MiniExcel 1.47.1 gives the drawing part it adds after an async save a
-    /// root element that strict readers refuse.
+    /// The zero-based (column, row) of every picture anchored in the workbook, read with OpenXml: a
+    /// sheet has at most one drawing part, and its root is a worksheet drawing.
     /// </summary>
     public static (int Column, int Row)[] PictureCells(Stream workbook)
     {
-        var xdr = XNamespace.Get("http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing");
-        using var zip = new ZipArchive(workbook, ZipArchiveMode.Read, leaveOpen: true);
-        var cells = zip.Entries.Where(e => e.FullName.StartsWith("xl/drawings/") && e.Name.EndsWith(".xml"))
-            .SelectMany(e => XDocument.Load(e.Open()).Descendants(xdr + "from"))
-            .Select(from => ((int)from.Element(xdr + "col"), (int)from.Element(xdr + "row")))
-            .Order().ToArray();
+        var cells = new List<(int, int)>();
+        using (var document = SpreadsheetDocument.Open(workbook, false))
+        {
+            foreach (var sheet in document.WorkbookPart.WorksheetParts)
+            {
+                var drawings = sheet.GetPartsOfType<DrawingsPart>().ToList();
+                Assert.True(drawings.Count <= 1, $"{drawings.Count} drawing parts in one sheet");
+                cells.AddRange(drawings.SelectMany(d => d.WorksheetDrawing.Descendants<Xdr.FromMarker>())
+                    .Select(from => (int.Parse(from.ColumnId.Text), int.Parse(from.RowId.Text))));
+            }
+        }
         workbook.Position = 0;
-        return cells;
+        return cells.Order().ToArray();
     }
 
     [Fact]
@@ -72,6 +76,17 @@ public sealed class ExcelTests : IDisposable
 
         using var noHeader = await new List<PhotoRow> { new() { Name = "Ann", Logo = png } }.ToExcelAsync(printHeader: false);
         Assert.Equal([(3, 0)], PictureCells(noHeader));
+    }
+
+    [Fact]
+    public async Task ToExcelAsyncTakesADeferredSequenceOnce()
+    {
+        var rows = Enumerable.Range(1, 3).Select(i => new PhotoRow { Name = $"R{i}", Photo = Report.PngBase64 });
+
+        using var stream = await rows.ToExcelAsync();
+
+        Assert.Equal([(1, 1), (1, 2), (1, 3)], PictureCells(stream));
+        Assert.All(MiniExcel.Query(stream, useHeaderRow: true).Cast<IDictionary<string, object>>(), row => Assert.Null(row["Photo"]));
     }
 
     [Fact]

@@ -27,13 +27,13 @@ public class Report
 
     public List<Person> Rows { get; set; }
 
-    [WordPicture(Extension = "png")]
+    [WordPicture(Extension = "png", Width = 64, Height = 48)]
     public byte[] Logo { get; set; }
 
     [WordPicture]
     public string Stamp { get; set; }
 
-    [WordHyperLink(UrlPropertyName = nameof(SiteUrl))]
+    [WordHyperLink(UrlPropertyName = nameof(SiteUrl), UnderLineValue = UnderlineValues.Double)]
     public string Site { get; set; }
 
     [WordIgnore]

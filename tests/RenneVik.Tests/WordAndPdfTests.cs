@@ -22,7 +22,7 @@ public sealed class WordAndPdfTests : IDisposable
         Assert.Equal(41, ((List<Dictionary<string, object>>)values["Rows"])[1]["Age"]);
 
         var logo = Assert.IsType<MiniWordPicture>(values["Logo"]);
-        Assert.Equal(400, logo.Width);
+        Assert.Equal((64, 48), (logo.Width, logo.Height));
         Assert.Equal("png", logo.Extension);
         Assert.Equal(Convert.FromBase64String(Report.PngBase64), Assert.IsType<MiniWordPicture>(values["Stamp"]).Bytes);
 
@@ -70,9 +70,12 @@ public sealed class WordAndPdfTests : IDisposable
         Assert.Equal(["NameAge", "Ann30", "Bob41"], main.Document.Body.Descendants<TableRow>().Select(r => r.InnerText));
 
         Assert.Equal(2, main.ImageParts.Count());
-        Assert.Equal(400 * 9525, main.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent>().First().Cx.Value);
+        var extents = main.Document.Body.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent>().ToList();
+        Assert.Equal((64 * 9525, 48 * 9525), (extents[0].Cx.Value, extents[0].Cy.Value));
+        Assert.Equal(400 * 9525, extents[1].Cx.Value);
         Assert.Equal(["https://example.com/", "https://example.com/manual.pdf"], main.HyperlinkRelationships.Select(r => r.Uri.ToString()));
         Assert.Equal(["Example", "Manual"], main.Document.Body.Descendants<Hyperlink>().Select(h => h.InnerText));
+        Assert.Equal([UnderlineValues.Double, UnderlineValues.Single], main.Document.Body.Descendants<Hyperlink>().Select(h => h.Descendants<Underline>().Single().Val.Value));
         var colored = main.Document.Body.Descendants<Run>().Single(r => r.InnerText == "Approved");
         Assert.Equal("FF0000", colored.RunProperties.Color.Val);
         Assert.Equal("FFFF00", colored.RunProperties.Shading.Fill);

@@ -17,20 +17,19 @@ namespace MiniSoftware.Attributes
         public WordPictureAttribute(string name = null)
             : base()
         {
-            // The picture defaults to 400 by 400 in Int64Value units. A null Extension is treated
-            // as png.
+            // The picture defaults to 400 by 400 pixels. A null Extension is treated as png.
             this.Name = name;
         }
         /// <summary>
         ///  宽度
         /// </summary>
         /// <value></value>
-        public Int64Value Width { get; set; } = 400L;
+        public long Width { get; set; } = 400L;
         /// <summary>
         /// 高度
         /// </summary>
         /// <value></value>
-        public Int64Value Height { get; set; } = 400L;
+        public long Height { get; set; } = 400L;
         public bool BehindDoc { get; set; }
         public bool AllowOverlap { get; set; }
         public long HorizontalPositionOffset { get; set; }
