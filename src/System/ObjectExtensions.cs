@@ -403,7 +403,8 @@ public static class ObjectExtensions
     /// <returns>包含 Excel 数据的 Stream</returns>
     public static async Task<Stream> ToExcelAsync<T>(this IEnumerable<T> items, bool printHeader = true, string sheetName = "Sheet1", string templatePath = "", ExcelType excelType = ExcelType.XLSX, IConfiguration? configuration = null, CancellationToken cancellationToken = default)
     {
-        // A deferred sequence is taken once, so the save writes the same objects the extraction cleared.
+        // A deferred sequence is taken once, so the save writes the same objects that the picture
+        // extraction cleared.
         items = items as ICollection<T> ?? items?.ToList();
         // 提取并移除 Picture 属性，获取图片列表
         var pictures = await items.GetPicturesAsync(printHeader, cancellationToken);
