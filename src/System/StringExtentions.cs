@@ -1022,6 +1022,8 @@ public static class StringExtentions
             {
                 for (var i = 0; i < chars.Length; ++i)
                 {
+                    // The width before this character, so sum - before is the width from it to the end.
+                    var before = current;
                     // 是否为双字节字符
                     if (reg.IsMatch(chars[i].ToString()))
                     {
@@ -1038,7 +1040,7 @@ public static class StringExtentions
                     }
                     else
                     {
-                        if (Convert.ToInt32(sum - current + (reg.IsMatch(chars[i].ToString()) ? 2 : 1)) <= Convert.ToInt32(length / 2))
+                        if (Convert.ToInt32(sum - before) <= Convert.ToInt32(length / 2))
                         {
                             right.Append(chars[i]);
                         }

@@ -89,8 +89,9 @@ public class OrderContractResolver : DefaultContractResolver
         // The precedence is JsonProperty name, then DataMember name, then the member name. The
         // result goes through the naming strategy as the resolver sends it, a specified name
         // included, so it compares equal with the resolved PropertyName.
-        bool hasSpecifiedName = customAttribute != null && !string.IsNullOrWhiteSpace(customAttribute.PropertyName) || !string.IsNullOrWhiteSpace(name);
-        string propertyName = customAttribute != null && !string.IsNullOrWhiteSpace(customAttribute.PropertyName) ? customAttribute.PropertyName : (string.IsNullOrWhiteSpace(name) ? member.Name : name);
+        string? specifiedName = customAttribute != null && !string.IsNullOrWhiteSpace(customAttribute.PropertyName) ? customAttribute.PropertyName : name;
+        bool hasSpecifiedName = !string.IsNullOrWhiteSpace(specifiedName);
+        string propertyName = hasSpecifiedName ? specifiedName! : member.Name;
         return NamingStrategy?.GetPropertyName(propertyName, hasSpecifiedName) ?? ResolvePropertyName(propertyName);
     }
     /// <summary>
