@@ -240,7 +240,7 @@ public static class AuditExtensions
             // Walks newest first and stops at the most recent rejection, so only approvals after
             // the last rejection count; e.g. approve(1), reject, approve(1) leaves just the last
             // approval.
-            foreach (var reviewer in item.AssignedReviewers.OrderByDescending(it => it.AuditTime))
+            foreach (var reviewer in item.AssignedReviewers.OrderByDescending(it => it?.AuditTime))
             {
                 // Null entries are kept rather than treated as a rejection.
                 if (reviewer.HasVal() && reviewer.IsRejected) break;
@@ -315,7 +315,7 @@ public static class AuditExtensions
         var assignedSequences = new HashSet<int>(assignedReviewers.Count);
         foreach (var reviewer in assignedReviewers)
         {
-            assignedSequences.Add(reviewer.Sequence);
+            if (reviewer != null) assignedSequences.Add(reviewer.Sequence);
         }
 
         Auditor<TUserId>? nextApprover = null;

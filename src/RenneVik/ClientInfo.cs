@@ -54,9 +54,10 @@ public class ClientInfo : IEntity
 
         if (version.HasVal())
         {
-            // A leading v or V is dropped, so "v2.1" becomes 2.1. A value that System.Version
-            // cannot parse, such as "2" or "abc", throws here.
-            Version = new(version.TrimStart('v', 'V').Trim());
+            // A leading v or V is dropped, so "v2.1" becomes 2.1 and "v2" becomes 2.0. A value
+            // that is not a version, such as "abc", leaves Version unset.
+            version = version.TrimStart('v', 'V').Trim();
+            Version = Version.TryParse(version.Contains('.') ? version : version + ".0", out var parsed) ? parsed : null;
         }
     }
 

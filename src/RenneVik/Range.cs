@@ -35,7 +35,7 @@ public partial class Range<T> : IEntity where T : IComparable<T>
         {
             // The range is empty only when Min equals Max and an end is open, such as (5, 5] or
             // [5, 5). [5, 5] holds one value.
-            return Min.CompareTo(Max) == 0 && (!IncludeLower || !IncludeUpper);
+            return Comparer<T>.Default.Compare(Min, Max) == 0 && (!IncludeLower || !IncludeUpper);
         }
     }
 
@@ -47,9 +47,10 @@ public partial class Range<T> : IEntity where T : IComparable<T>
     public Range(T min, T max, bool includeLower = true, bool includeUpper = true)
     {
         // Bounds given in reverse are swapped so Min <= Max. The inclusion flags stay with their
-        // position, so Range(10, 1, false, true) gives (1, 10].
-        Min = min.CompareTo(max) <= 0 ? min : max;
-        Max = min.CompareTo(max) > 0 ? min : max;
+        // position, so Range(10, 1, false, true) gives (1, 10]. Comparer<T> lets a null bound,
+        // such as the default of a string, come first.
+        Min = Comparer<T>.Default.Compare(min, max) <= 0 ? min : max;
+        Max = Comparer<T>.Default.Compare(min, max) > 0 ? min : max;
         IncludeLower = includeLower;
         IncludeUpper = includeUpper;
     }
@@ -182,8 +183,8 @@ public partial class Range<T> : IEntity where T : IComparable<T>
         }
 
         // Bounds are compared with Equals rather than CompareTo, so equality follows T.Equals.
-        return a.Min.Equals(b.Min) &&
-               a.Max.Equals(b.Max) &&
+        return Equals(a.Min, b.Min) &&
+               Equals(a.Max, b.Max) &&
                a.IncludeLower == b.IncludeLower &&
                a.IncludeUpper == b.IncludeUpper;
     }

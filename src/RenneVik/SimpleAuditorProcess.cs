@@ -5,7 +5,7 @@ using DisplayAttribute = System.ComponentModel.DataAnnotations.DisplayAttribute;
 namespace RenneVik;
 
 /// <inheritdoc />
-public abstract class SimpleAuditorProcess : SimpleAuditorProcess<long>;
+public class SimpleAuditorProcess : SimpleAuditorProcess<long>;
 
 /// <inheritdoc />
 public class SimpleAuditorProcess<TUserId> : SimpleAuditor<TUserId>

@@ -96,7 +96,7 @@ public class TreeCollectionFinder<T> where T : class, IHierarchy<T>
         // 返回父节点的所有子节点
         return includeSelf
                         ? parent.Children?.ToList() ?? new List<T>()
-                        : parent.Children?.Where(c => c.Id != targetId).ToList() ?? new List<T>();
+                        : parent.Children?.Where(c => c?.Id != targetId).ToList() ?? new List<T>();
     }
 
     /// <summary>
@@ -170,6 +170,7 @@ public class TreeCollectionFinder<T> where T : class, IHierarchy<T>
 
         foreach (var child in node.Children)
         {
+            if (child is null) continue;
             result.Add(child);
             CollectChildrenRecursive(child, result);
         }

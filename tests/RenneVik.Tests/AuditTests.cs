@@ -73,14 +73,16 @@ public class AuditTests
             ],
         };
         var skipped = new Note();
+        var withNull = new Note { AssignedReviewers = [null, new() { Id = 7, Sequence = 1, AuditTime = now }] };
 
-        new[] { rejected, skipped }.SetUnassignedReviewers<Note, long>(Auditors, userId: 7, shouldSkipUnassignedReviewers: n => n == skipped);
+        new[] { rejected, skipped, withNull }.SetUnassignedReviewers<Note, long>(Auditors, userId: 7, shouldSkipUnassignedReviewers: n => n == skipped);
 
         Assert.Equal([1], rejected.AssignedReviewers.Select(r => r.Sequence));
         Assert.Equal(2, rejected.NextSequence);
         Assert.Null(skipped.UnassignedReviewers);
         Assert.Equal(1, skipped.NextSequence);
         Assert.False(skipped.IsReviewer);
+        Assert.Equal(2, withNull.NextSequence);
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public class ClientInfoTests
     }
 
     [Fact]
-    public void ClientInfoWithoutMarkersLeavesTheValuesUnsetAndRefusesABadVersion()
+    public void ClientInfoWithoutMarkersLeavesTheValuesUnsetAndReadsAnyVersionTheMarkerAllows()
     {
         var client = new ClientInfo(Request(("User-Agent", "curl/8.0")));
 
@@ -45,6 +45,7 @@ public class ClientInfoTests
         Assert.Null(client.AppType);
         Assert.Null(client.Version);
         Assert.Equal("curl/8.0", client.BrowserInfo);
-        Assert.ThrowsAny<ArgumentException>(() => new ClientInfo(Request(("Version", "abc"))));
+        Assert.Null(new ClientInfo(Request(("Version", "abc"))).Version);
+        Assert.Equal(new Version(7, 0), new ClientInfo(Request(("User-Agent", "Web/RenneVik.Admin/v7"))).Version);
     }
 }

@@ -75,5 +75,7 @@ public class RangeTests
         Assert.Equal("(1, 10]", new Range<int>(10, 1, false, true).ToString());
         Assert.True(R(5, 5, lower: false).IsEmpty);
         Assert.False(R(5, 5).IsEmpty);
+        Assert.True(new Range<string>() == new Range<string>(null, null));
+        Assert.False(new Range<string>().IsEmpty);
     }
 }

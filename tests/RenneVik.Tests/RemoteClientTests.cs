@@ -28,7 +28,7 @@ public class RemoteClientTests
 
         public Task<Response<IdName>> EchoAsync(IdName body) => SendAsAsync<Response<IdName>>(HttpMethod.Post, "echo", body: body);
 
-        public Task<Response<string>> UploadAsync(IFormFile file) => SendAsAsync<Response<string>>(HttpMethod.Post, "upload", body: new { note = "n1" }, files: [file]);
+        public Task<Response<string>> UploadAsync(IFormFile file) => SendAsAsync<Response<string>>(HttpMethod.Post, "upload", body: new { note = "n1", memo = (string)null }, files: [file]);
 
         public Task<Response<IdName>> FailAsync() => SendAsAsync<Response<IdName>>(HttpMethod.Get, "fail");
 
@@ -59,6 +59,7 @@ public class RemoteClientTests
             return new Response<ValueResult<string>> { Data = new() { Value = $"{file.Name}|{file.FileName}|{file.ContentType}|{await reader.ReadToEndAsync()}|{form["note"]}" } };
         });
         app.MapGet("/api/fail", IResult () => throw new InvalidOperationException("boom"));
+        app.MapGet("/api/relay", async (DemoClient client) => (await client.PingAsync()).Message);
         app.MapGet("/api/missing", () => Results.Text("{\"errorCode\":404,\"message\":\"no count\"}", "application/json"));
     });
 
@@ -145,5 +146,18 @@ public class RemoteClientTests
         host.App.Configuration["Host"] = null;
 
         Assert.Throws<InvalidOperationException>(() => new DemoClient(host.App.Services));
+    }
+
+    [Fact]
+    public async Task WithoutAHostSettingAClientInARequestCallsThisServerWhateverTheHostHeader()
+    {
+        await using var host = await StartAsync();
+        host.App.Configuration["Host"] = null;
+        var request = new HttpRequestMessage(HttpMethod.Get, new Uri(host.Address, "api/relay"));
+        request.Headers.Host = "localhost:1";
+
+        var response = await host.Client.SendAsync(request);
+
+        Assert.Equal("pong", await response.Content.ReadAsStringAsync());
     }
 }

@@ -343,7 +343,7 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 				{
 					foreach (var item in body.ToDictionary())
 					{
-						if (item.Value is IFormFile) continue;
+						if (item.Value is null or IFormFile) continue;
 						var valueType = item.Value.GetType();
 						if (valueType.IsGenericType)
 						{
@@ -387,13 +387,14 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 		{
 			uri = new Uri(host?.Trim());
 		}
-		// 当前无法获取到配置，从Http请求头中获取
+		// 当前无法获取到配置，使用当前请求所连接的本机地址（Host 请求头由客户端决定，不可信）
 		else if (App.HttpContext is not null)
 		{
 			var request = App.HttpContext.Request;
 			if (request is not null)
 			{
-				uri = new Uri($"{request.Scheme}://{request.Host}");
+				var connection = request.HttpContext.Connection;
+				uri = new UriBuilder(request.Scheme, connection.LocalIpAddress?.ToString(), connection.LocalPort).Uri;
 			}
 		}
 
