@@ -1,4 +1,5 @@
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.Net;
 using NetTopologySuite.Geometries;
 using Newtonsoft.Json;
@@ -53,12 +54,22 @@ public class NewtonsoftJsonTests
     }
 
     [Fact]
-    public void DecimalConverterReadsSignedValuesBack()
+    public void DecimalConverterReadsSignedValuesBackInAnyCulture()
     {
-        var back = JsonConvert.DeserializeObject<Values>(JsonConvert.SerializeObject(new Values { Price = -12.75m, Discount = -1.5m }, Settings), Settings);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var back = JsonConvert.DeserializeObject<Values>(JsonConvert.SerializeObject(new Values { Price = -12.75m, Discount = -1.5m }, Settings), Settings);
 
-        Assert.Equal(-12.75m, back.Price);
-        Assert.Equal(-1.5m, back.Discount);
+            Assert.Equal(-12.75m, back.Price);
+            Assert.Equal(-1.5m, back.Discount);
+            Assert.Equal(2.5m, JsonConvert.DeserializeObject<Values>("{\"Discount\":\"2.5\"}", Settings).Discount);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     private class Stamped
@@ -128,7 +139,7 @@ public class NewtonsoftJsonTests
     private class Gallery
     {
         [RenneVik.Attributes.ImageAbsoluteUrl(false)]
-        public List<string> Photos { get; set; }
+        public IList<string> Photos { get; set; }
 
         [RenneVik.Attributes.ImageAbsoluteUrl(false)]
         public string Cover { get; set; }
@@ -148,6 +159,7 @@ public class NewtonsoftJsonTests
         var back = JsonConvert.DeserializeObject<Gallery>("{\"photos\":\"a.png,b.png\",\"cover\":[\"c.png\",\"d.png\"]}", JsonConstant.WebApiSerializerSettings);
         Assert.Equal(["a.png", "b.png"], back.Photos);
         Assert.Equal("c.png,d.png", back.Cover);
+        Assert.Equal(["e.png"], JsonConvert.DeserializeObject<Gallery>("{\"photos\":[\"e.png\"]}", JsonConstant.WebApiSerializerSettings).Photos);
     }
 
     [Fact]

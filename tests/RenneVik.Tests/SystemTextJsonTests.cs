@@ -1,4 +1,5 @@
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -52,12 +53,21 @@ public class SystemTextJsonTests
     }
 
     [Fact]
-    public void DecimalConvertersReadSignedText()
+    public void DecimalConvertersReadSignedTextWithADotInAnyCulture()
     {
-        var read = JsonSerializer.Deserialize<Values>("{\"Price\":\"-3.5\",\"Discount\":\"-0.25\"}", Options);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var read = JsonSerializer.Deserialize<Values>("{\"Price\":\"-3.5\",\"Discount\":\"-0.25\"}", Options);
 
-        Assert.Equal(-3.5m, read.Price);
-        Assert.Equal(-0.25m, read.Discount);
+            Assert.Equal(-3.5m, read.Price);
+            Assert.Equal(-0.25m, read.Discount);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -109,12 +119,13 @@ public class SystemTextJsonTests
         Assert.Equal("[\"/sign/1.png\",\"/sign/2.png\"]", JsonSerializer.Deserialize<AuditSign>(json, JsonConstant.WebApiSerializerOptions).Sign);
         Assert.Null(JsonSerializer.Deserialize<AuditSign>("{\"sign\":[]}", JsonConstant.WebApiSerializerOptions).Sign);
         Assert.Empty(JsonSerializer.Deserialize<Gallery>("{\"photos\":null}", JsonConstant.WebApiSerializerOptions).Photos);
+        Assert.Equal(["/a.png"], JsonSerializer.Deserialize<Gallery>("{\"photos\":[\"/a.png\"]}", JsonConstant.WebApiSerializerOptions).Photos);
     }
 
     private class Gallery
     {
         [RenneVik.Attributes.ImageAbsoluteUrl(true)]
-        public List<string> Photos { get; set; }
+        public IList<string> Photos { get; set; }
     }
 
     [Fact]

@@ -36,7 +36,7 @@ namespace Newtonsoft.Json.Converters
                 else
                     return decimal.Zero;
             }
-            string helper = reader.Value.ToString()!;
+            string helper = Convert.ToString(reader.Value, System.Globalization.CultureInfo.InvariantCulture)!;
             if (string.IsNullOrWhiteSpace(helper))
             {
                 if (objectType == typeof(Nullable<decimal>))
@@ -46,9 +46,9 @@ namespace Newtonsoft.Json.Converters
             }
             try
             {
-                // Convert.ToDecimal uses the current culture, so the text has to fit both
-                // IsDecimalOfSign and that culture.
-                return helper.IsDecimalOfSign() ? Convert.ToDecimal(helper)
+                // The text is read with the invariant culture, so the dot is the decimal
+                // separator whatever the server's locale.
+                return helper.IsDecimalOfSign() ? Convert.ToDecimal(helper, System.Globalization.CultureInfo.InvariantCulture)
                     : objectType == typeof(Nullable<decimal>) ? null : decimal.Zero;
             }
             catch

@@ -125,9 +125,9 @@ namespace Newtonsoft.Json.Converters
             // 目标是集合类型时
             if (typeof(IList<string>).IsAssignableFrom(targetType))
             {
-                // The target type must be a concrete list with a parameterless constructor. An
-                // interface such as IList<string> fails inside Activator.CreateInstance.
-                var list = (IList<string>)Activator.CreateInstance(targetType)!;
+                // A concrete list needs a parameterless constructor; an interface such as
+                // IList<string> gets a List<string>.
+                var list = (IList<string>)Activator.CreateInstance(targetType.IsInterface ? typeof(List<string>) : targetType)!;
                 foreach (var item in validValues) list.Add(item);
                 return list;
             }

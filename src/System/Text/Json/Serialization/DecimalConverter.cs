@@ -28,10 +28,10 @@ public class DecimalConverter : JsonConverter<decimal>
         // from zero.
         if (string.IsNullOrWhiteSpace(value))
             return 0;
-        // Convert.ToDecimal uses the current culture, so the decimal separator follows the
-        // server's locale.
+        // The text is read with the invariant culture, so the dot is the decimal separator
+        // whatever the server's locale.
         if (value.IsDecimalOfSign())
-            return Convert.ToDecimal(value);
+            return Convert.ToDecimal(value, Globalization.CultureInfo.InvariantCulture);
         return 0;
     }
 
@@ -75,7 +75,7 @@ public class DecimalCanNullConverter : JsonConverter<decimal?>
         if (string.IsNullOrWhiteSpace(value))
             return null;
         if (value.IsDecimalOfSign())
-            return Convert.ToDecimal(value);
+            return Convert.ToDecimal(value, Globalization.CultureInfo.InvariantCulture);
         return null;
     }
 

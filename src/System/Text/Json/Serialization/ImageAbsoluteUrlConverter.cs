@@ -128,10 +128,10 @@ public class ImageAbsoluteUrlConverter(bool isJsonArray = true) : JsonConverter<
         if (targetType.IsArray)
             return Array.Empty<string>();
 
-        // Activator needs a parameterless constructor, so an interface target such as
-        // IList<string> fails here.
+        // An interface target such as IList<string> gets a List<string>; Activator cannot
+        // create an interface.
         if (typeof(IList<string>).IsAssignableFrom(targetType))
-            return Activator.CreateInstance(targetType)!;
+            return Activator.CreateInstance(targetType.IsInterface ? typeof(List<string>) : targetType)!;
 
         return Array.Empty<string>();
     }
@@ -146,7 +146,7 @@ public class ImageAbsoluteUrlConverter(bool isJsonArray = true) : JsonConverter<
 
         if (typeof(IList<string>).IsAssignableFrom(targetType))
         {
-            var list = (IList<string>)Activator.CreateInstance(targetType)!;
+            var list = (IList<string>)Activator.CreateInstance(targetType.IsInterface ? typeof(List<string>) : targetType)!;
             list.Add(value!);
             return list;
         }
@@ -183,7 +183,7 @@ public class ImageAbsoluteUrlConverter(bool isJsonArray = true) : JsonConverter<
         // 处理列表类型
         if (typeof(IList<string>).IsAssignableFrom(targetType))
         {
-            var list = (IList<string>)Activator.CreateInstance(targetType)!;
+            var list = (IList<string>)Activator.CreateInstance(targetType.IsInterface ? typeof(List<string>) : targetType)!;
             foreach (var v in filtered)
                 list.Add(v);
             return list;
