@@ -88,6 +88,13 @@ public static class ObjectExtensions
     public static bool IsEmpty(this Guid helper) => !helper.HasVal();
 
     /// <summary>
+    /// 判断是否为空
+    /// </summary>
+    /// <param name="helper">Object</param>
+    /// <returns>bool</returns>
+    public static bool IsEmpty(this Guid? helper) => !helper.HasVal();
+
+    /// <summary>
     /// 判断是否包含值
     /// </summary>
     /// <param name="helper">Object</param>
@@ -99,7 +106,7 @@ public static class ObjectExtensions
     /// </summary>
     /// <param name="helper">Object</param>
     /// <returns>bool</returns>
-    public static bool HasVal(this DateTime? helper) => helper.HasValue && helper.HasValue && helper > INVALID_DATE_MAX && helper < System.Data.SqlTypes.SqlDateTime.MaxValue.Value;
+    public static bool HasVal(this DateTime? helper) => helper.HasValue && helper.Value.HasVal();
 
     /// <summary>
     /// 判断是否为空
@@ -107,6 +114,13 @@ public static class ObjectExtensions
     /// <param name="helper">Object</param>
     /// <returns>bool</returns>
     public static bool IsEmpty(this DateTime helper) => !helper.HasVal();
+
+    /// <summary>
+    /// 判断是否为空
+    /// </summary>
+    /// <param name="helper">Object</param>
+    /// <returns>bool</returns>
+    public static bool IsEmpty(this DateTime? helper) => !helper.HasVal();
 
     /// <summary>
     /// 判断是否包含值

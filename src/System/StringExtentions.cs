@@ -53,7 +53,7 @@ public static class StringExtentions
     /// <summary>
     /// Email
     /// </summary>
-    public const string REGEX_EMAIL = "^[-\\w\\.]+@([-\\w]+\\.)+[a-z]{2,3}$";
+    public const string REGEX_EMAIL = "^[-\\w\\.]+@([-\\w]+\\.)+[a-z]{2,}$";
 
     /// <summary>
     /// URL
@@ -469,7 +469,7 @@ public static class StringExtentions
     /// <returns>字符串是否为GUID</returns>
     public static bool IsGuid(this string helper)
     {
-        return new Regex("^[A-Za-z0-9]{8}(-[A-Za-z0-9]{4}){3}-[A-Za-z0-9]{12}$").IsMatch(helper);
+        return new Regex("^[A-Fa-f0-9]{8}(-[A-Fa-f0-9]{4}){3}-[A-Fa-f0-9]{12}$").IsMatch(helper);
     }
 
     /// <summary>
@@ -535,7 +535,7 @@ public static class StringExtentions
         }
         else
         {
-            return helper.IndexOf('\\') > 0;
+            return helper.StartsWith('/');
         }
     }
 
@@ -802,7 +802,7 @@ public static class StringExtentions
         if (!string.IsNullOrWhiteSpace(helper))
         {
             helper = helper.Trim();
-            helper = Regex.Replace(helper, "<script[^>]*?>.*?</script>", "", RegexOptions.IgnoreCase);
+            helper = Regex.Replace(helper, "<script[^>]*?>.*?</script>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             helper = Regex.Replace(helper, @"<(.[^>]*)>", "", RegexOptions.IgnoreCase);
             helper = Regex.Replace(helper, @"([\r\n])[\s]+", "", RegexOptions.IgnoreCase);
             helper = Regex.Replace(helper, "<!--.*?-->", "", RegexOptions.IgnoreCase);

@@ -237,7 +237,7 @@ public static class UriExtentions
                             return kvp.Value.ToString()!;
                         }
                     },
-                    StringComparer.OrdinalIgnoreCase
+                    StringComparer.Ordinal
                 );
 
             // QueryHelpers appends with '&' when the url already has a '?' and URL-encodes both
@@ -446,7 +446,7 @@ public static class UriExtentions
             catch
             {
                 // 如果出现异常，清理临时文件
-                if (await FileExistsAsync(tempFile, cancellationToken).ConfigureAwait(false))
+                if (await FileExistsAsync(tempFile).ConfigureAwait(false))
                 {
                     try
                     {

@@ -20,11 +20,13 @@ public class ObjectExtensionsTests
         Assert.True(Guid.NewGuid().HasVal());
         Assert.True(Guid.Empty.IsEmpty());
         Assert.False(((Guid?)null).HasVal());
+        Assert.True(((Guid?)Guid.Empty).IsEmpty());
 
         Assert.True(new DateTime(2024, 5, 1).HasVal());
         Assert.False(new DateTime(1900, 1, 1).HasVal());
         Assert.True(DateTime.MinValue.IsEmpty());
         Assert.False(((DateTime?)null).HasVal());
+        Assert.True(((DateTime?)new DateTime(1899, 12, 31)).IsEmpty());
     }
 
     [Fact]

@@ -34,7 +34,8 @@ public class StringExtensionsTests
         Assert.True("192.168.1.10".IsIPAddress());
         Assert.False("256.1.1.1".IsIPAddress());
         Assert.True("192.168.*.*".IsIPSect());
-        Assert.True(@"dir\file.txt".IsMapPath());
+        Assert.True("/var/www/a.txt".IsMapPath());
+        Assert.False(@"dir\file.txt".IsMapPath());
         Assert.True(" {\"a\":1} ".IsJson());
         Assert.True("[1,2]".IsJson());
         Assert.False("{a".IsJson());
@@ -84,6 +85,7 @@ public class StringExtensionsTests
         Assert.Equal("&lt;a&gt;", "<a>".HtmlEncode());
         Assert.Equal("a &amp; b", "<p>a &amp; b</p><script>alert(1)</script>".ClearHtml());
         Assert.Equal("x", " <!-- note -->x ".ClearHtml());
+        Assert.Equal("ab", "<p>a</p><script>\nvar x = 1;\n</script>b".ClearHtml());
     }
 
     [Fact]

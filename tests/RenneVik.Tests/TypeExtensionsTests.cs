@@ -1,3 +1,5 @@
+extern alias lib;
+
 using System.Reflection;
 using RenneVik.Client;
 using RenneVik.Response;
@@ -79,6 +81,8 @@ public class TypeExtensionsTests
         Assert.Equal(WithEmpty.Empty, typeof(WithEmpty).GetEmptyValue());
         Assert.Null(typeof(Plain).GetEmptyValue());
         Assert.Null(typeof(Guid).GetEmptyValue());
+        Assert.Equal(Guid.Empty, lib::System.Reflection.TypeExtensions.GetEmptyValue<Guid>());
+        Assert.Equal(new DateTimeOffset(System.Data.SqlTypes.SqlDateTime.MinValue.Value, TimeSpan.Zero), lib::System.Reflection.TypeExtensions.GetEmptyValue<DateTimeOffset>());
         Assert.Null(((Type)null).GetEmptyValue());
     }
 }

@@ -190,7 +190,7 @@ namespace System.Reflection
                     // The check only succeeds when the enum defines -1024. An underlying type that
                     // cannot hold -1024, such as byte, throws, and the catch then turns that into
                     // null.
-                    if (Enum.IsDefined(type, -1024))
+                    if (Enum.IsDefined(type, Convert.ChangeType(-1024, Enum.GetUnderlyingType(type))))
                         return Enum.ToObject(type, -1024);
                 }
                 catch
@@ -227,12 +227,11 @@ namespace System.Reflection
                 return (char)0;
             if (type.IsType<string>())
                 return string.Empty;
-            // DateTimeOffset also gets a DateTime value, so casting the result to DateTimeOffset
-            // would fail.
-            if (type.IsType<DateTime>()
-                || type.IsType<DateTimeOffset>()
-                )
+            // DateTimeOffset gets the same instant as a DateTimeOffset at offset zero.
+            if (type.IsType<DateTime>())
                 return SqlDateTime.MinValue.Value;
+            if (type.IsType<DateTimeOffset>())
+                return new DateTimeOffset(SqlDateTime.MinValue.Value, TimeSpan.Zero);
             return null;
         }
         /// <summary>
@@ -242,8 +241,8 @@ namespace System.Reflection
         /// <returns></returns>
         public static TValue GetEmptyValue<TValue>()
         {
-            // For value types with no entry, such as Guid or bool, this casts null and throws.
-            return (TValue)typeof(TValue).GetEmptyValue();
+            // Types with no entry, such as Guid or bool, get their default value.
+            return typeof(TValue).GetEmptyValue() is TValue value ? value : default;
         }
     }
 }
