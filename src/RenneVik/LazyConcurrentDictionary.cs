@@ -28,7 +28,7 @@ public class LazyConcurrentDictionary<TKey, TValue> : IEntity
         // ConcurrentDictionary may run its own factory more than once under a race, but only one
         // Lazy is kept per key. ExecutionAndPublication makes valueFactory run once. If it throws,
         // that exception is cached and rethrown for the key until Clear.
-        return Items.GetOrAdd(key, v => new Lazy<TValue>(() => valueFactory(v), LazyThreadSafetyMode.ExecutionAndPublication)).Value;
+        return Items.GetOrAdd(key, k => new Lazy<TValue>(() => valueFactory(k), LazyThreadSafetyMode.ExecutionAndPublication)).Value;
     }
 
     /// <summary>
@@ -37,14 +37,14 @@ public class LazyConcurrentDictionary<TKey, TValue> : IEntity
     public bool TryGetValue(TKey key, out TValue value)
     {
         value = default;
-        bool r = Items.TryGetValue(key, out var lazyValue);
-        if (r)
+        bool found = Items.TryGetValue(key, out var lazyValue);
+        if (found)
         {
             // Reading Value runs the factory here if no caller has run it yet.
             value = lazyValue.Value;
         }
 
-        return r;
+        return found;
     }
 
     /// <summary>

@@ -44,9 +44,9 @@ public class SimpleAuditor<TUserId> : IdName<TUserId>, IEquatable<SimpleAuditor<
 
         // Only Id and Sequence decide equality. Name, and IsRejected and AuditTime in
         // SimpleAuditorProcess, are ignored. Two null Ids count as equal.
-        bool yEquals = Id is null && other.Id is null ? true : Id is null || other.Id is null ? false : Id.Equals(other.Id);
-        bool nEquals = Sequence.Equals(other.Sequence);
-        return yEquals && nEquals;
+        bool idEquals = Id is null && other.Id is null ? true : Id is null || other.Id is null ? false : Id.Equals(other.Id);
+        bool sequenceEquals = Sequence.Equals(other.Sequence);
+        return idEquals && sequenceEquals;
     }
 
     /// <inheritdoc />

@@ -212,8 +212,8 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 			if (typeof(IEnumerable).IsAssignableFrom(dataType))
 			{
 				TResponse result = null;
-				Type sommeType = typeof(IEnumerableResult<>);
-				genericType = responseType.MakeGenericType(sommeType.MakeGenericType(dataType));
+				Type enumerableType = typeof(IEnumerableResult<>);
+				genericType = responseType.MakeGenericType(enumerableType.MakeGenericType(dataType));
 
 				dynamic data = await this.SendAsAsync(method, genericType, relativeUri, path, query, body, headers, files, contentType, encoding, cancellationToken);
 				if (data != null)
