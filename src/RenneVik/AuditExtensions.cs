@@ -88,7 +88,7 @@ public static class AuditExtensions
         // Wraps the caller's predicate so it still receives the non-generic interface; null stays
         // null so the core treats it as "never skip".
         Func<IUnassignedReviewers<long>, bool>? skipFunc = shouldSkipUnassignedReviewers != null
-            ? item => shouldSkipUnassignedReviewers((IUnassignedReviewers)(object)item)
+            ? item => shouldSkipUnassignedReviewers((IUnassignedReviewers)item)
             : null;
 
         SetUnassignedReviewers<IUnassignedReviewers<long>, long>(typedItems, typedAuditors, userId, skipFunc, maxDegreeOfParallelism);

@@ -195,11 +195,11 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 				if (data != null)
 				{
 					result = XType.CreateInstance(responseResultType) as TResponse;
-					(result as Response).ErrorCode = data.ErrorCode;
-					(result as Response).Extras = data.Extras;
-					(result as Response).Message = data.Message;
-					(result as Response).Time = data.Time;
-					(result as Response).Type = data.Type;
+					result.ErrorCode = data.ErrorCode;
+					result.Extras = data.Extras;
+					result.Message = data.Message;
+					result.Time = data.Time;
+					result.Type = data.Type;
 					PropertyInfo info = responseResultType.GetProperty(nameof(Response<int>.Data));
 					if (data.Data != null)
 						info.SetValue(result, data.Data.Value);
@@ -219,11 +219,11 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 				if (data != null)
 				{
 					result = XType.CreateInstance(responseResultType) as TResponse;
-					(result as Response).ErrorCode = data.ErrorCode;
-					(result as Response).Extras = data.Extras;
-					(result as Response).Message = data.Message;
-					(result as Response).Time = data.Time;
-					(result as Response).Type = data.Type;
+					result.ErrorCode = data.ErrorCode;
+					result.Extras = data.Extras;
+					result.Message = data.Message;
+					result.Time = data.Time;
+					result.Type = data.Type;
 					PropertyInfo info = responseResultType.GetProperty(nameof(Response<int>.Data));
 					if (data.Data != null)
 						info.SetValue(result, data.Data.Items);
@@ -385,7 +385,7 @@ public abstract class BaseRemoteClient : BaseSimpleClient, IClient, ITransient, 
 		var host = App.GetConfig<string>("Host");
 		if (!string.IsNullOrWhiteSpace(host))
 		{
-			uri = new Uri(host?.Trim());
+			uri = new Uri(host.Trim());
 		}
 		// 当前无法获取到配置，使用当前请求所连接的本机地址（Host 请求头由客户端决定，不可信）
 		else if (App.HttpContext is not null)

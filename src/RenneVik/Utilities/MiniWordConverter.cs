@@ -690,7 +690,7 @@ internal static class MiniWordConverter
             }
 
             // 去除空白字符
-            var cleanBase64 = new string(base64Content.Where(c => !char.IsWhiteSpace(c)).ToArray().AsSpan());
+            var cleanBase64 = new string(base64Content.Where(c => !char.IsWhiteSpace(c)).ToArray());
 
             result = System.Convert.FromBase64String(cleanBase64);
             return true;
