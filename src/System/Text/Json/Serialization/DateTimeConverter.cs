@@ -11,12 +11,12 @@ public class DateTimeConverter : JsonConverter<DateTime>
     /// <summary>
     /// ISO 8601标准日期时间格式
     /// </summary>
-    private const string Format = "yyyy-MM-ddTHH:mm:ss";
+    private const string IsoFormat = "yyyy-MM-ddTHH:mm:ss";
 
     /// <summary>
     /// 常规日期时间格式
     /// </summary>
-    private const string Format1 = "yyyy-MM-dd HH:mm:ss";
+    private const string GeneralFormat = "yyyy-MM-dd HH:mm:ss";
     #endregion
 
     #region Static Fields
@@ -56,7 +56,7 @@ public class DateTimeConverter : JsonConverter<DateTime>
     {
         // Dates for which HasVal is false are written as JSON null.
         if (value.HasVal())
-            writer.WriteStringValue(value.ToString(Format, System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteStringValue(value.ToString(IsoFormat, System.Globalization.CultureInfo.InvariantCulture));
         else
             writer.WriteNullValue();
     }
@@ -94,14 +94,14 @@ public class DateTimeConverter : JsonConverter<DateTime>
             return dt;
 
         // 处理常规格式（yyyy-MM-dd HH:mm:ss）
-        if (DateTime.TryParseExact(val, Format1, System.Globalization.CultureInfo.InvariantCulture,
-            System.Globalization.DateTimeStyles.AssumeLocal, out var dt1))
-            return dt1;
+        if (DateTime.TryParseExact(val, GeneralFormat, System.Globalization.CultureInfo.InvariantCulture,
+            System.Globalization.DateTimeStyles.AssumeLocal, out var generalDate))
+            return generalDate;
 
         // 处理ISO 8601标准格式
-        if (DateTime.TryParseExact(val, Format, System.Globalization.CultureInfo.InvariantCulture,
-            System.Globalization.DateTimeStyles.AssumeLocal, out var dt2))
-            return dt2;
+        if (DateTime.TryParseExact(val, IsoFormat, System.Globalization.CultureInfo.InvariantCulture,
+            System.Globalization.DateTimeStyles.AssumeLocal, out var isoDate))
+            return isoDate;
 
         // 解析失败时返回SQL Server最小日期
         return SqlMinDate;
