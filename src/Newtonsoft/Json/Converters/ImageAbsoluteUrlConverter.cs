@@ -119,7 +119,7 @@ namespace Newtonsoft.Json.Converters
             // 目标是数组类型时
             if (targetType.IsArray)
             {
-                return validValues.ToArray();
+                return validValues;
             }
 
             // 目标是集合类型时

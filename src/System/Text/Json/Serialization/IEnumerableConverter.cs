@@ -37,9 +37,8 @@ public class IEnumerableConverter : JsonConverter<IEnumerable>
         if (typeToConvert.GetGenericTypeDefinition() == typeof(IDictionary<,>))
             ctorType = typeof(Dictionary<,>).MakeGenericType(typeToConvert.GenericTypeArguments);
 #pragma warning disable IL2026 // Members annotated with 'RequiresUnreferencedCodeAttribute' require dynamic access otherwise can break functionality when trimming application code
-        var val = JsonSerializer.Deserialize(ref reader, ctorType, options);
+        return (IEnumerable?)JsonSerializer.Deserialize(ref reader, ctorType, options);
 #pragma warning restore IL2026 // Members annotated with 'RequiresUnreferencedCodeAttribute' require dynamic access otherwise can break functionality when trimming application code
-        return (IEnumerable?)val;
     }
 
     /// <summary>

@@ -20,9 +20,8 @@ public class IPagedListConverter : JsonConverter<object>
         // deserialize.
         var ctorType = typeof(PagedList<>).MakeGenericType(typeToConvert.GenericTypeArguments);
 #pragma warning disable IL2026 // Members annotated with 'RequiresUnreferencedCodeAttribute' require dynamic access otherwise can break functionality when trimming application code
-        var val = JsonSerializer.Deserialize(ref reader, ctorType, options);
+        return JsonSerializer.Deserialize(ref reader, ctorType, options);
 #pragma warning restore IL2026 // Members annotated with 'RequiresUnreferencedCodeAttribute' require dynamic access otherwise can break functionality when trimming application code
-        return val;
     }
 
     /// <summary>

@@ -60,7 +60,6 @@ public class LongConverter : JsonConverter<long>
     private bool IsNumeric(string helper)
     {
         // 判断是否为数字
-        Regex reg = new Regex(REGEX_NUMBERIC);
-        return reg.IsMatch(helper);
+        return new Regex(REGEX_NUMBERIC).IsMatch(helper);
     }
 }
