@@ -341,8 +341,8 @@ public static class ObjectExtensions
         }
         // The copy is a JSON round trip with the cache settings. Only what those settings
         // serialize survives, and a null input gives back default.
-        var temp = JsonConvert.SerializeObject(helper, JsonConstant.CacheSerializerSettings);
-        return JsonConvert.DeserializeObject<T>(temp, JsonConstant.CacheSerializerSettings);
+        var json = JsonConvert.SerializeObject(helper, JsonConstant.CacheSerializerSettings);
+        return JsonConvert.DeserializeObject<T>(json, JsonConstant.CacheSerializerSettings);
     }
 
     /// <summary>
@@ -357,12 +357,12 @@ public static class ObjectExtensions
         var date = helper.HasVal() ? helper : DateTime.Today;
         // The month is rounded down to the first month of its quarter. For August: (7 / 3 + 1 - 1)
         // * 3 + 1 = 2 * 3 + 1 = 7, so July.
-        var quarter = ((date.Month - 1) / 3 + 1 - 1) * 3 + 1;
-        var firstDate = new DateTime(date.Year, quarter, 1);
+        var firstMonth = ((date.Month - 1) / 3 + 1 - 1) * 3 + 1;
+        var firstDate = new DateTime(date.Year, firstMonth, 1);
         // This takes the first day of the quarter's third month, adds one month and steps back one
         // day. For July that is Sep 1 -> Oct 1 -> Sep 30, so month lengths and leap years need no
         // special handling.
-        var lastDate = new DateTime(date.Year, quarter + 2, 1).AddMonths(1).AddDays(-1);
+        var lastDate = new DateTime(date.Year, firstMonth + 2, 1).AddMonths(1).AddDays(-1);
         // Both ends are passed as inclusive. The end is midnight of the last day, not the end of
         // that day.
         return new RenneVik.Range<DateTime>(firstDate, lastDate, true, true);
@@ -375,10 +375,10 @@ public static class ObjectExtensions
     /// <returns>默认值</returns>
     public static object? ToExample(this Type type)
     {
-        var item = type.GetDefaultValue();
+        var seed = type.GetDefaultValue();
         // The value-type default seeds the request, and AutoFixture generates the sample from the
         // shared context.
-        return _specimenContext.Resolve(new SeededRequest(type, item));
+        return _specimenContext.Resolve(new SeededRequest(type, seed));
     }
 
     /// <summary>

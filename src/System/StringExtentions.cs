@@ -840,13 +840,13 @@ public static class StringExtentions
         var queryStr = string.IsNullOrWhiteSpace(uri.Query) ? string.Empty : uri.Query.TrimStart('?');
         if (!string.IsNullOrWhiteSpace(queryStr))
         {
-            var querys = queryStr.Split(['&'], StringSplitOptions.RemoveEmptyEntries);
-            foreach (var query in querys)
+            var pairs = queryStr.Split(['&'], StringSplitOptions.RemoveEmptyEntries);
+            foreach (var pair in pairs)
             {
-                var p = query.Split('=', 2);
-                if (p.Length >= 2)
+                var parts = pair.Split('=', 2);
+                if (parts.Length >= 2)
                 {
-                    dictionary.Add(HttpUtility.UrlDecode(p[0]), HttpUtility.UrlDecode(p[1]));
+                    dictionary.Add(HttpUtility.UrlDecode(parts[0]), HttpUtility.UrlDecode(parts[1]));
                 }
             }
         }
@@ -913,7 +913,7 @@ public static class StringExtentions
             #region 正则表达式方案
             var reg = new Regex(pattern, RegexOptions.Compiled); // 正则表达式方案
             var chars = helper.ToCharArray();
-            var tempString = new StringBuilder();
+            var result = new StringBuilder();
 
             var current = 0; // 已截取的字符长度 = 1 + 双字节字符长度 * 2
             for (var i = 0; i < chars.Length; ++i)
@@ -930,20 +930,20 @@ public static class StringExtentions
 
                 if (current <= length)
                 {
-                    tempString.Append(chars[i]);
+                    result.Append(chars[i]);
                 }
                 else
                 {
                     if (hasEllipsis)
                     {
-                        tempString.Append("...");
+                        result.Append("...");
                     }
                     break;
                 }
             }
             #endregion
 
-            return tempString.ToString();
+            return result.ToString();
         }
 
         return string.Empty;
@@ -957,7 +957,7 @@ public static class StringExtentions
             #region 正则表达式方案
             var reg = new Regex(pattern, RegexOptions.Compiled);
             var chars = helper.ToCharArray();
-            var tempString = new StringBuilder();
+            var result = new StringBuilder();
 
             var current = 0; // 已截取的字符长度 = 1 + 双字节字符长度 * 2
             for (var i = (chars.Length - 1); i > -1; --i)
@@ -974,20 +974,20 @@ public static class StringExtentions
 
                 if (current <= length)
                 {
-                    tempString.Insert(0, chars[i]);
+                    result.Insert(0, chars[i]);
                 }
                 else
                 {
                     if (hasEllipsis)
                     {
-                        tempString.Insert(0, "...");
+                        result.Insert(0, "...");
                     }
                     break;
                 }
             }
             #endregion
 
-            return tempString.ToString();
+            return result.ToString();
         }
         return string.Empty;
     }
@@ -1000,7 +1000,7 @@ public static class StringExtentions
             #region 正则表达式方案
             var reg = new Regex(pattern, RegexOptions.Compiled);
             var chars = helper.ToCharArray();
-            var tempString = new StringBuilder();
+            var left = new StringBuilder();
             var right = new StringBuilder();
             string result;
 
@@ -1036,7 +1036,7 @@ public static class StringExtentions
 
                     if (current <= Convert.ToInt32(length / 2))
                     {
-                        tempString.Append(chars[i]);
+                        left.Append(chars[i]);
                     }
                     else
                     {
@@ -1046,7 +1046,7 @@ public static class StringExtentions
                         }
                     }
                 }
-                result = tempString.ToString() + "..." + right.ToString();
+                result = left.ToString() + "..." + right.ToString();
             }
             else
             {

@@ -191,8 +191,8 @@ public static class UriExtentions
 
         // RouteValueDictionary reads public properties of the runtime type, which makes anonymous
         // types work here.
-        IDictionary<string, object> routeValueDictionary1 = new RouteValueDictionary(parameter);
-        return AddQueryString(url, routeValueDictionary1);
+        IDictionary<string, object> routeValues = new RouteValueDictionary(parameter);
+        return AddQueryString(url, routeValues);
     }
 
     /// <summary>
