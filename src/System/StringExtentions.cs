@@ -1034,13 +1034,13 @@ public static class StringExtentions
                         ++current;
                     }
 
-                    if (current <= Convert.ToInt32(length / 2))
+                    if (current <= length / 2)
                     {
                         left.Append(chars[i]);
                     }
                     else
                     {
-                        if (Convert.ToInt32(sum - before) <= Convert.ToInt32(length / 2))
+                        if (sum - before <= length / 2)
                         {
                             right.Append(chars[i]);
                         }

@@ -41,8 +41,7 @@ public class PdfFileResult<T> : PdfFileResult where T : class, new()
 
         // The PDF is built only when the result executes, and RequestAborted lets a client
         // disconnect cancel the build.
-        var stream = await Data.ToPdfAsync(TemplatePath, context.HttpContext.RequestAborted).ConfigureAwait(false);
-        FileStream = stream;
+        FileStream = await Data.ToPdfAsync(TemplatePath, context.HttpContext.RequestAborted).ConfigureAwait(false);
         await base.ExecuteResultAsync(context).ConfigureAwait(false);
     }
 }

@@ -41,9 +41,8 @@ public class XlsxFileResult<T> : XlsxFileResult where T : class, new()
         {
             AutoFilter = false,
         };
-        var stream = await Data.ToExcelAsync(true, "Sheet1", TemplatePath, ExcelType.XLSX, config, context.HttpContext.RequestAborted).ConfigureAwait(false);
         // The stream must be set before the base call hands this result to the executor.
-        FileStream = stream;
+        FileStream = await Data.ToExcelAsync(true, "Sheet1", TemplatePath, ExcelType.XLSX, config, context.HttpContext.RequestAborted).ConfigureAwait(false);
         await base.ExecuteResultAsync(context).ConfigureAwait(false);
     }
 }
