@@ -573,11 +573,11 @@ public static class UriExtentions
     /// </summary>
     /// <param name="uri">URI</param>
     /// <returns>本地文件路径</returns>
-    /// <enchance>
+    /// <remarks>
     /// 1. 会自行处理URL路径和本地路径的转换
     /// 2. 会自行处理URL路径中的特殊字符
     /// 3. 会自行处理URL路径中的相对路径
-    /// </enchance>
+    /// </remarks>
     private static string MapUrlToLocalPath(Uri uri)
     {
         if (uri == null)
